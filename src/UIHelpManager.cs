@@ -1,0 +1,37 @@
+using UnityEngine;
+
+public class UIHelpManager : MonoBehaviour {
+
+	bool isBackEnabled = false;
+
+	private AppManager appManager;
+
+	// Use this for initialization
+	void Start ()
+	{
+		appManager = GameObject.Find("appManager").GetComponent<AppManager>();
+	}
+	
+	// Update is called once per frame
+	void Update ()
+	{
+		// isBackEnabled is never set true in this class, so the Escape handling below does not
+		// run.
+		if (!isBackEnabled)
+			return;
+				
+		if(Application.platform == RuntimePlatform.Android)
+		{
+			if(Input.GetKeyUp(KeyCode.Escape))
+			{
+				this.OnBack_Clicked();
+				return;
+			}
+		}
+	}
+
+	public void OnBack_Clicked()
+	{
+		StartCoroutine(appManager.LoadLevel("MainMenu"));
+	}
+}
