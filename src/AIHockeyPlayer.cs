@@ -651,8 +651,8 @@ public class AIHockeyPlayer : MonoBehaviour {
     }
 
     /// <summary>
-    /// Meant to return a point one paddle radius plus one puck radius from the fuzzy puck; the
-    /// offset scales the puck position rather than diff.
+    /// Returns a point one paddle radius plus one puck radius from the fuzzy puck, towards the
+    /// target.
     /// </summary>
     Vector3 GetAttackVector(Vector2 target) {
         //adjust striking the puc to the required position by converting it to a vector
@@ -660,7 +660,7 @@ public class AIHockeyPlayer : MonoBehaviour {
         float isRadius = battonRadius + puc.pucRadius;
         // Divides by zero when the target equals the puck position.
         float isLength = isRadius / diff.magnitude;
-        Vector2 pos = new Vector2(pucPosition.x*isLength, pucPosition.y*isLength);
+        Vector2 pos = new Vector2(diff.x*isLength, diff.y*isLength);
         return (new Vector3((pucPosition.x + pos.x), (pucPosition.y + pos.y), battonController.transform.position.z));
     }
 

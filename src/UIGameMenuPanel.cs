@@ -79,6 +79,12 @@ public class UIGameMenuPanel : MonoBehaviour
 			OnRestartClicked();
 	}
 
+	public void OnPlayAd_Click()
+	{
+		if (OnPlayAdClicked != null)
+			OnPlayAdClicked();
+	}
+
 	public void OnCollectReward_Click()
 	{
 		// Unlike Disable, these calls have no null checks, so all three sparkle systems must be

@@ -10,13 +10,12 @@ public class UIHelpManager : MonoBehaviour {
 	void Start ()
 	{
 		appManager = GameObject.Find("appManager").GetComponent<AppManager>();
+		isBackEnabled = true;
 	}
 	
 	// Update is called once per frame
 	void Update ()
 	{
-		// isBackEnabled is never set true in this class, so the Escape handling below does not
-		// run.
 		if (!isBackEnabled)
 			return;
 				

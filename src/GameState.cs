@@ -1,0 +1,9 @@
+/// <summary>
+/// States of GamePlayManager.UpdateFSM.
+/// </summary>
+public enum GameState {
+    MainMenu,
+    Play,
+    Pause,
+    Gameover
+}
