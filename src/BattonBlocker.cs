@@ -23,9 +23,9 @@ public class BattonBlocker : MonoBehaviour {
             // PlayerNum 0 knocks back any body; otherwise only objects tagged for that player.
             if ((PlayerNum == 0) || (collision.gameObject.tag == "batton_p" + PlayerNum)) {
                 Debug.Log("Collision");
-                // A velocity change of -1.1 times the velocity reverses the body and speeds it up
+                // A velocity change of -2.1 times the velocity reverses the body and speeds it up
                 // by 10%.
-                collision.GetComponent<Rigidbody>().AddForce(-1.1f * collision.GetComponent<Rigidbody>().velocity, ForceMode.VelocityChange);
+                collision.GetComponent<Rigidbody>().AddForce(-2.1f * collision.GetComponent<Rigidbody>().velocity, ForceMode.VelocityChange);
             }
         }
     }

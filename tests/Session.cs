@@ -63,7 +63,9 @@ namespace AirHockey.Tests
                 Start();
             int start = output.GetStringBuilder().Length;
             game.Run(lines);
-            return output.ToString().Substring(start);
+            string printed = output.ToString().Substring(start);
+            Assert.DoesNotContain("exception:", printed);
+            return printed;
         }
 
         public string Show() { return Do("show"); }
