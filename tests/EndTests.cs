@@ -56,7 +56,7 @@ namespace AirHockey.Tests
         }
 
         [Fact]
-        public void LostMatchOffersRestartAndPaysOneCrown()
+        public void LostChampionshipMatchOffersRestart()
         {
             using Session session = Match("Championship");
             session.Goals(7, false);

@@ -116,18 +116,24 @@ namespace AirHockey.Tests
 
             using Session unlocked = new Session().Seed(save => save.UnlockedItems.AddItemData(save.CharacterContainer.GetItemByName("Caelus")));
             unlocked.Do("click Canvas/Duel", "wait 1", "click Canvas/Menu/Paddles2/Caelus", "click Canvas/Purchase/Back", "wait 0.5", "click Canvas/Menu/Play", "wait 1");
-            Assert.Contains("scene Gameplay", unlocked.Show());
-            GameData game = unlocked.Saved().GameData;
-            Assert.Equal("Duel Multiple", game.GameType);
-            Assert.Equal("Basic", game.Table);
-            Assert.Equal("P1_batton", game.P1Batton);
-            Assert.Equal("Caelus", game.P2Batton);
+            AssertPlayed(unlocked, "Duel Multiple", "Basic", "P1_batton", "Caelus");
+        }
+
+        static void AssertPlayed(Session session, string gameType, string table, string player1, string player2)
+        {
+            Assert.Contains("scene Gameplay", session.Show());
+            GameData game = session.Saved().GameData;
+            Assert.Equal(gameType, game.GameType);
+            Assert.Equal(table, game.Table);
+            Assert.Equal(player1, game.P1Batton);
+            Assert.Equal(player2, game.P2Batton);
         }
 
         [Fact]
         public void ChampionshipUnlocksOpponentsUpToProgressAndPlaysTheChosenOne()
         {
-            using Session session = new Session().SeedTopScore("Miserable Marv", CrownScore.Silver);
+            using Session session = new Session().SeedTopScore("Miserable Marv", CrownScore.Silver)
+                .Seed(save => save.UnlockedItems.AddItemData(save.CharacterContainer.GetItemByName("Caelus")));
             session.Do("click Canvas/Championship", "wait 1");
             Assert.False(Session.Find("Canvas/Menu/Opponents/List/Miserable Marv/LockImage"));
             Assert.True(Session.Find("Canvas/Menu/Opponents/List/Cheesy Ace/LockImage"));
@@ -144,15 +150,8 @@ namespace AirHockey.Tests
             session.Do("click Canvas/Menu/Paddles/Iclops", "click Canvas/Purchase/Back", "wait 0.5", "click Canvas/Menu/Opponents/List/Miserable Marv", "click Canvas/Menu/Play", "wait 1");
             Assert.Contains("scene ChampionshipMenu", session.Show());
 
-            session.Do("click Canvas/Menu/Paddles/Iclops", "click Canvas/Purchase/Back", "wait 0.5");
-            Session.Get<UIVerticalSelectedItemManager>("Canvas/Menu/Paddles").CentreOn(Session.Find("Canvas/Menu/Paddles/P2_batton"));
-            session.Do("click Canvas/Menu/Play", "wait 1");
-            Assert.Contains("scene Gameplay", session.Show());
-            GameData game = session.Saved().GameData;
-            Assert.Equal("Championship", game.GameType);
-            Assert.Equal("Basic", game.Table);
-            Assert.Equal("P2_batton", game.P1Batton);
-            Assert.Equal("Miserable Marv", game.P2Batton);
+            session.Do("click Canvas/Menu/Paddles/Caelus", "click Canvas/Purchase/Back", "wait 0.5", "click Canvas/Menu/Play", "wait 1");
+            AssertPlayed(session, "Championship", "Basic", "Caelus", "Miserable Marv");
         }
 
         [Fact]

@@ -91,8 +91,6 @@ namespace UnityEngine
             }
         }
 
-        public GameObject() : this("New Game Object") { }
-
         internal GameObject(string name, Transform transform)
         {
             this.name = name;

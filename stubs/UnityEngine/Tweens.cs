@@ -5,7 +5,7 @@ using UnityEngine;
 
 public abstract class UITweener : MonoBehaviour
 {
-    public enum Method { Linear, EaseIn, EaseOut, EaseInOut }
+    public enum Method { Linear, EaseIn, EaseOut }
 
     public Method method = Method.Linear;
     public float delay;
@@ -59,7 +59,6 @@ public abstract class UITweener : MonoBehaviour
         {
             case Method.EaseIn: return 1f - (float)Math.Sin(0.5 * Math.PI * (1f - t));
             case Method.EaseOut: return (float)Math.Sin(0.5 * Math.PI * t);
-            case Method.EaseInOut: return t - (float)Math.Sin(2 * Math.PI * t) / (2 * (float)Math.PI);
             default: return t;
         }
     }

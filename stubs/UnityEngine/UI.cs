@@ -37,7 +37,6 @@ namespace UnityEngine.UI
     public class Text : MonoBehaviour
     {
         public string text = string.Empty;
-        public Color color = Color.white;
     }
 
     public class Image : MonoBehaviour
