@@ -64,7 +64,7 @@ namespace UnityEngine
     public static class Physics2D
     {
         const float Restitution = 0.9f;
-        const float Touch = 0.01f;
+        const float TouchMargin = 0.01f;
 
         internal static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
 
@@ -101,7 +101,7 @@ namespace UnityEngine
             }
             ForEachPair(colliders, (a, b) =>
             {
-                if (Overlap(a, b, Touch))
+                if (Overlap(a, b, TouchMargin))
                     now.Add(Key(a, b));
             });
 
