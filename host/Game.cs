@@ -159,8 +159,11 @@ namespace AirHockey.Host
             }
             list.OnBeginDrag();
             RectTransform content = list.hlgScroll.GetComponent<RectTransform>();
-            content.offsetMax = new Vector2(content.offsetMax.x + dx, content.offsetMax.y);
-            content.offsetMin = new Vector2(content.offsetMin.x + dx, content.offsetMin.y);
+            // As a scroll view does, the content stops between its first and last item (child 0 is not one).
+            int children = content.transform.childCount;
+            float x = Mathf.Clamp(content.offsetMax.x + dx, -(children - 2) * content.rect.width / children, 0);
+            content.offsetMax = new Vector2(x, content.offsetMax.y);
+            content.offsetMin = new Vector2(x, content.offsetMin.y);
             list.OnEndDrag();
             Engine.Frame();
         }

@@ -86,7 +86,7 @@ namespace AirHockey.Host
 
         /// <summary>
         /// A vertical list of items, each with ItemImage and LockImage; the ones that can be
-        /// unlocked have a button that calls the list's OnItem_Click.
+        /// unlocked have a button that calls the list's OnItem_Click, the free ones its CentreOn.
         /// </summary>
         static UIVerticalSelectedItemManager List(GameObject parent, string name, string[] items, params string[] free)
         {
@@ -100,7 +100,9 @@ namespace AirHockey.Host
                 Ui.Image(item, "ItemImage");
                 bool isFree = Array.IndexOf(free, itemName) >= 0;
                 Ui.Image(item, "LockImage", !isFree);
-                if (!isFree)
+                if (isFree)
+                    item.AddComponent<Button>().onClick.AddListener(() => manager.CentreOn(item));
+                else
                     item.AddComponent<Button>().onClick.AddListener(() => manager.OnItem_Click(item));
             }
             return manager;

@@ -112,7 +112,8 @@ namespace AirHockey.Tests
             Assert.True(Session.Find("Canvas/Menu/Tables/Egypt/LockImage"));
             Assert.Contains("scene DuelMenu", session.Show());
             Assert.Equal("None", session.Saved().GameData.GameType);
-            session.Do("click Canvas/Menu/Back", "wait 1");
+            session.Do("click Canvas/Menu/Tables/Basic", "click Canvas/Menu/Play", "wait 1");
+            AssertPlayed(session, "Duel Multiple", "Basic", "P1_batton", "P2_batton");
 
             using Session unlocked = new Session().Seed(save => save.UnlockedItems.AddItemData(save.CharacterContainer.GetItemByName("Caelus")));
             unlocked.Do("click Canvas/Duel", "wait 1", "click Canvas/Menu/Paddles2/Caelus", "click Canvas/Purchase/Back", "wait 0.5", "click Canvas/Menu/Play", "wait 1");
@@ -185,6 +186,13 @@ namespace AirHockey.Tests
             session.Do("drag Canvas/Menu/Opponents 100", "wait 3");
             Assert.Equal("Cheesy Ace", opponents.SelectedItem.name);
             Assert.Equal(-165f, content.offsetMax.x);
+
+            session.Do("drag Canvas/Menu/Opponents -5000", "wait 3");
+            Assert.Equal("Ice Cool", opponents.SelectedItem.name);
+            Assert.Equal(-9 * 165f, content.offsetMax.x);
+            session.Do("drag Canvas/Menu/Opponents 5000", "wait 3");
+            Assert.Equal("Miserable Marv", opponents.SelectedItem.name);
+            Assert.Equal(0f, content.offsetMax.x);
 
             UIVerticalSelectedItemManager paddles = Session.Get<UIVerticalSelectedItemManager>("Canvas/Menu/Paddles");
             session.Do("click Canvas/Menu/Paddles/Caelus");
