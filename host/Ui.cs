@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -14,7 +15,7 @@ namespace AirHockey.Host
 
         internal static readonly string[] Characters = { "Miserable Marv", "Cheesy Ace", "Caelus", "Mighty Marz", "Ima Neverlosen", "Chilli Bear", "Ice Cool", "Tuten Kaboom", "Onna Bugeisha", "Iclops" };
 
-        internal static readonly string[] Paddles = { "P1_batton", "P2_batton", "Miserable Marv", "Cheesy Ace", "Caelus", "Mighty Marz", "Ima Neverlosen", "Chilli Bear", "Ice Cool", "Tuten Kaboom", "Onna Bugeisha", "Iclops" };
+        internal static readonly string[] Paddles = new[] { "P1_batton", "P2_batton" }.Concat(Characters).ToArray();
 
         internal static GameObject Node(GameObject parent, string name, bool active = true)
         {
