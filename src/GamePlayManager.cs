@@ -1387,7 +1387,7 @@ public class GamePlayManager:  MonoBehaviour {
         } else {
             // Win margin scaled to 0..7: a 7-0 win gives 7, 7-3 gives (1 - 3/7) * 7 = 4, and 7-6
             // gives 1. A loss gives a negative value. Integer truncation drops the fraction.
-            ratio = (int) ((1 - ((float)player2score / (float) player1score)) * 7);
+            ratio = (player1score - player2score) * 7 / player1score;
         }
 
         crowns = 0;

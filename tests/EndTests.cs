@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.Advertisements;
 using UnityEngine.UI;
@@ -70,6 +71,16 @@ namespace AirHockey.Tests
             Assert.Contains("text Texts/Countdown \"3\"", again);
             Assert.Contains("text Scores/P2Score \"0\"", again);
             Assert.Equal(0, session.Saved().GameData.ChampionshipProgress);
+
+            session.Do("wait 5.4");
+            session.Goals(4, false);
+            session.Do("wait 2.2");
+            session.Goals(7, true);
+            session.Do("wait 5", "click " + Menu + "CrownRewardButton");
+            Assert.Contains("text " + Menu + "PlayerCrowns/Text \"1\"", session.Show());
+            TopScoreData marv = session.SavedPlay().TopScoreContainer.TopScores.Cast<TopScoreData>().Single(top => top.Name == "Miserable Marv");
+            Assert.Equal(3, marv.Ratio);
+            Assert.Equal("Silver", marv.CrownLevel);
         }
 
         [Fact]
