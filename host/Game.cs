@@ -71,7 +71,7 @@ namespace AirHockey.Host
                     Engine.Frame();
                     break;
                 case "touch":
-                    TouchPhase phase = words[2] == "began" ? TouchPhase.Began : words[2] == "moved" ? TouchPhase.Moved : TouchPhase.Ended;
+                    TouchPhase phase = words[2] == "began" ? TouchPhase.Began : words[2] == "moved" ? TouchPhase.Moved : words[2] == "canceled" ? TouchPhase.Canceled : TouchPhase.Ended;
                     Input.SetTouch(int.Parse(words[1], CultureInfo.InvariantCulture), phase, new Vector2(Number(words[3]), Number(words[4])));
                     Engine.Frame();
                     break;

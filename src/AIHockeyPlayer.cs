@@ -153,7 +153,7 @@ public class AIHockeyPlayer : MonoBehaviour {
     }
 
     void Update() {
-        if (!isActive) {
+        if (isActive) {
             if (isLogging) {
                 Debug.DrawLine(battonController.transform.position, desiredPosition, isStriking ? Color.red : Color.white);
             }
@@ -355,8 +355,9 @@ public class AIHockeyPlayer : MonoBehaviour {
                 }
                 DefendGoalPost();
                 // Only counts while the puck sits still in the dead zone and no strike is allowed;
-                // after 3 seconds the puck is pushed.
-                accumDeadZoneTime += Time.deltaTime;
+                // this runs once per reaction tick, so each call adds reactionTime, and after 3
+                // seconds the puck is pushed.
+                accumDeadZoneTime += reactionTime;
                 if (accumDeadZoneTime > 3f) {
                     accumDeadZoneTime = 0f;
                     AutoPushPuc();

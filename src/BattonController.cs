@@ -96,8 +96,8 @@ public class BattonController : MonoBehaviour
         {
             if (transform.position.y > maxY)
                 transform.position = new Vector3(transform.position.x, maxY, transform.position.z);
-            else if (newPosition.y < minY)
-                transform.position = new Vector3(transform.position.x, minY + 1f, transform.position.z);
+            else if (transform.position.y < minY)
+                transform.position = new Vector3(transform.position.x, minY, transform.position.z);
 
         }
         else

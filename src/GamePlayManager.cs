@@ -394,7 +394,9 @@ public class GamePlayManager:  MonoBehaviour {
             // Sets the state to MainMenu, so the Play transition at the end of the next countdown
             // is accepted.
             case GameTransitions.Restart:
-                EndGame();
+                if ( sceneState != SceneState.Countdown ) {
+                    EndGame();
+                }
                 gamestate = GameState.MainMenu;
                 SetupGame();
                 break;
@@ -1210,7 +1212,7 @@ public class GamePlayManager:  MonoBehaviour {
 
     /// <summary>
     /// Undoes the advance made by ProgressChampionship when a won championship match is restarted.
-    /// It only acts when the progress equals the current opponent's id and is above 0.
+    /// It only acts when the progress is one above the current opponent's id.
     /// </summary>
     void RevertChampionship( ) {
 
@@ -1219,7 +1221,7 @@ public class GamePlayManager:  MonoBehaviour {
             int championshipProgress = AppManager.saveDataManager.GetChampionshipProgress();
             int opponetProgress = GetChampOppositionId();
 
-            if ( championshipProgress == opponetProgress ) {
+            if ( championshipProgress == opponetProgress + 1 ) {
 
                 if ( championshipProgress > 0 ) {
                     championshipProgress--;
@@ -1334,10 +1336,12 @@ public class GamePlayManager:  MonoBehaviour {
 
                     Debug.Log ("close Ad" + result);
 
-                    // A reward ad grants crowns. Any other ad leads on to the end-game screen,
-                    // whatever the result of the ad.
+                    // A reward ad grants crowns when it was watched to the end. Any other ad leads
+                    // on to the end-game screen, whatever the result of the ad.
                     if (isRewardAd) {
-                        AwardAdCrowns();
+                        if (result == ShowResult.Finished) {
+                            AwardAdCrowns();
+                        }
                     } else {
                         ShowEndGame ();
                     }

@@ -69,14 +69,14 @@ public class InputManager : MonoBehaviour {
 				{
 					Touch currentTouch = currentTouches[i];
 
-					// Began picks a paddle up and Ended drops it. Every other phase, Canceled
-					// included, is treated as a move.
+					// Began picks a paddle up; Ended and Canceled drop it. Every other phase is
+					// treated as a move.
 					if(currentTouch.phase == TouchPhase.Began)
 					{
 
 						PickUpBatton(currentTouch.fingerId, currentTouch.position);
 
-					}else if(currentTouch.phase == TouchPhase.Ended)
+					}else if(currentTouch.phase == TouchPhase.Ended || currentTouch.phase == TouchPhase.Canceled)
 					{
 
 						DropBatton(currentTouch.fingerId);

@@ -357,7 +357,7 @@ public class UIChallengeManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Runs on any ad result, not only a completed view. It adds the ad reward to the uncollected
+    /// Runs only when the ad was watched to the end. It adds the ad reward to the uncollected
     /// crowns, marks the challenge achieved but not yet collected, and shows the collect button.
     /// </summary>
     private void AwardAdCrowns()
@@ -411,7 +411,8 @@ public class UIChallengeManager : MonoBehaviour
             ShowOptions options = new ShowOptions();
             options.resultCallback = (result) =>
             {
-                AwardAdCrowns();
+                if (result == ShowResult.Finished)
+                    AwardAdCrowns();
                 isAdReady = true;
             };
             // A null placement uses the SDK's default placement.

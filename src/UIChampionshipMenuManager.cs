@@ -343,8 +343,7 @@ public class UIChampionshipMenuManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Back stays disabled until the dialog closes through Yes, which reactivates it; Cancel leaves
-    /// it disabled.
+    /// Back stays disabled until the dialog closes: Yes reactivates it, and so does Cancel.
     /// </summary>
     public void OnResetButtonClick()
     {
@@ -532,6 +531,7 @@ public class UIChampionshipMenuManager : MonoBehaviour
     void confirmDialog_OnCancelClicked()
     {
         confirmDialog.CloseForm();
+        isBackEnabled = true;
     }
 
     /// <summary>

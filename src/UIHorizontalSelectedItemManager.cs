@@ -73,6 +73,7 @@ public class UIHorizontalSelectedItemManager : MonoBehaviour
 	{
 		Debug.Log ("Begin Dragging");
 		isLerping = false;
+		StopAllCoroutines ();
 		ShrinkAllItems ();
 	}
 

@@ -132,6 +132,8 @@ namespace AirHockey.Tests
         {
             using Session session = WonChampionshipMatch();
             session.Do("click " + Menu + "CrownRewardButton");
+            Advertisement.MakeReady(ShowResult.Failed);
+            Assert.Contains("text " + Menu + "PlayerCrowns/Text \"2\"", session.Do("click " + Menu + "PlayerCrowns/WatchAd", "wait 0.1", "show"));
             Advertisement.MakeReady(ShowResult.Finished);
             string watched = session.Do("click " + Menu + "PlayerCrowns/WatchAd", "show");
             Assert.Contains("ad shown", watched);

@@ -72,6 +72,10 @@ namespace AirHockey.Tests
             session.Do("move 50 100", "wait 0.5");
             Assert.InRange(At("P1_batton(Clone)").x, -3.01f, -1.9f);
             session.Do("up");
+            // A hard hit from the puck leaves the released paddle below its half's lower limit.
+            Session.Find("P1_batton(Clone)").transform.position = new Vector3(0, -7.9f, 1);
+            session.Do("wait 0.1");
+            Assert.InRange(At("P1_batton(Clone)").y, -7.51f, -7.49f);
 
             BattonController computer = Session.Get<BattonController>("AIMiserableMarv(Clone)");
             session.Do("touch 3 began 400 1200", "touch 3 moved 100 1000", "wait 0.2", "touch 3 ended 100 1000");
@@ -89,6 +93,9 @@ namespace AirHockey.Tests
             session.Do("touch 1 ended 200 300", "touch 2 moved 600 500", "wait 0.5");
             Assert.InRange(At("P2_batton(Clone)").y, 0.49f, 1f);
             Assert.InRange(At("P1_batton(Clone)").x, -2.2f, -1.8f);
+
+            session.Do("touch 2 canceled 600 500", "touch 5 began 200 1300", "wait 0.5");
+            Assert.InRange(At("P2_batton(Clone)").x, -2.2f, -1.8f);
         }
 
         [Fact]
@@ -144,6 +151,14 @@ namespace AirHockey.Tests
         public void ComputerStrikesThePuckAndScoresAgainAfterAGoal()
         {
             using Session session = Championship();
+            session.Do("wait 2");
+            Rigidbody2D puck = Session.Get<Rigidbody2D>("puc(Clone)");
+            puck.transform.position = new Vector3(-3.2f, 6.5f, 1);
+            puck.velocity = Vector2.zero;
+            Session.Get<AIHockeyPlayer>("AIMiserableMarv(Clone)").canStrike = false;
+            session.Do("wait 4");
+            Assert.True(puck.velocity.y < 0);
+
             session.Do("wait 240");
             string shown = session.Show();
             int conceded = int.Parse(shown.Split("text Scores/P2Score \"")[1].Split('"')[0]);

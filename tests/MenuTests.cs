@@ -54,6 +54,13 @@ namespace AirHockey.Tests
             using Session session = new Session();
             Assert.Contains("button " + Rows + "Ad/PlayButton (not interactable)", session.Do("click Canvas/Challenges", "wait 1", "show"));
 
+            Advertisement.MakeReady(ShowResult.Skipped);
+            session.Do("wait 0.1");
+            string skipped = session.Do("click " + Rows + "Ad/PlayButton", "show");
+            Assert.Contains("ad shown", skipped);
+            Assert.DoesNotContain(Rows + "Ad/CollectButton", skipped);
+            Assert.False(session.Saved().AcheivedChallenges.ContainsItemData("Ad"));
+
             Advertisement.MakeReady(ShowResult.Finished);
             session.Do("wait 0.1");
             string shown = session.Do("click " + Rows + "Ad/PlayButton", "show");
@@ -171,6 +178,9 @@ namespace AirHockey.Tests
             Assert.Equal(0, session.Saved().GameData.ChampionshipProgress);
             Assert.True(Session.Find("Canvas/Menu/Opponents/List/Caelus/LockImage"));
             Assert.Equal("Miserable Marv", Session.Get<UIHorizontalSelectedItemManager>("Canvas/Menu/Opponents").SelectedItem.name);
+
+            session.Do("click Canvas/Menu/Reset", "click Canvas/Confirm/Cancel", "wait 0.5");
+            Assert.Contains("scene MainMenu", session.Do("click Canvas/Menu/Back", "wait 1", "show"));
         }
 
         [Fact]
