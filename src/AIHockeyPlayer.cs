@@ -513,9 +513,7 @@ public class AIHockeyPlayer : MonoBehaviour {
         }
         //move out the way at the side of the puc
         float xAvoidAmount = battonRadius * 3f;
-        // base.transform is this AI object, not the paddle, so the side chosen depends on where
-        // that object sits.
-        if (base.transform.position.x <= puc.transform.position.x) {
+        if (transform.position.x <= puc.transform.position.x) {
             //moving left            
             desiredPosition = new Vector3(puc.transform.position.x- xAvoidAmount, Mathf.Clamp((puc.transform.position.y+ xAvoidAmount), 0f, table.playergoal2.transform.position.y-(battonRadius* 1.1f)), battonController.transform.position.z);
         } else {
@@ -583,7 +581,7 @@ public class AIHockeyPlayer : MonoBehaviour {
 
     private void Patrol() {
         //Patrol around a zigzag pattern with random points
-        Vector3 diff = new Vector3(base.transform.position.x - patrolPoints[iCurrentPatrolPoint].x, base.transform.position.y - patrolPoints[iCurrentPatrolPoint].y,0);
+        Vector3 diff = new Vector3(transform.position.x - patrolPoints[iCurrentPatrolPoint].x, transform.position.y - patrolPoints[iCurrentPatrolPoint].y,0);
         // A new point is picked at random, and may be the same point again, once the paddle is
         // within 0.5 units.
         if (diff.magnitude < 0.5f) {
@@ -617,9 +615,9 @@ public class AIHockeyPlayer : MonoBehaviour {
         switch (strikeStrategy) {
             case StrikeStrategy.DeadOn:
                 // The target is the puck's real position, so DeadOn ignores the fuzz.
-                Vector3 attackLine = puc.transform.position-base.transform.position;
+                Vector3 attackLine = puc.transform.position-transform.position;
                 //Get vector to attack straight on
-                desiredPosition = new Vector3((battonController.transform.position.x + attackLine.x), (battonController.transform.position.y + attackLine.y), base.transform.position.z);
+                desiredPosition = new Vector3((battonController.transform.position.x + attackLine.x), (battonController.transform.position.y + attackLine.y), transform.position.z);
                 // Attack speed lasts 2 seconds, then movement speed comes back.
                 StartCoroutine(ResetStrikeSpeed(2f));
                 UpdateBattonToDesiredPosition();

@@ -957,7 +957,7 @@ public class GamePlayManager:  MonoBehaviour {
 
         // Runs two seconds after the goal. The match may have ended, or the puck been destroyed by
         // EndGame, in that time, so both are checked before touching the puck.
-        if ( (bool)puc && ( gamestate != GameState.Gameover )) {
+        if ( puc && ( gamestate != GameState.Gameover )) {
 
             // Need to check for Game End here as a double goal will cause crash otherwise
             puc.Reset(playernum);
@@ -1345,10 +1345,7 @@ public class GamePlayManager:  MonoBehaviour {
                     } else {
                         ShowEndGame ();
                     }
-                    return;
                 });
-
-                return;
             };
 
             Advertisement.Show(null, showOptions);
@@ -1399,9 +1396,9 @@ public class GamePlayManager:  MonoBehaviour {
         // A ratio of 2 or less, which includes every loss, pays a third of the opponent's reward.
         // 3 to 5 pays half, and 6 or 7 pays it in full. With a reward of 13, that is 4, 6 or 13.
         if ( ratio <= 2 ) {
-            crowns = (int)((float) GetCharacterGameReward() / 3);
+            crowns = GetCharacterGameReward() / 3;
         } else if ( ratio <= 5 ) {
-            crowns =  (int) ((float) GetCharacterGameReward() / 2);
+            crowns =  GetCharacterGameReward() / 2;
         } else {
             crowns =  GetCharacterGameReward( );
         }

@@ -52,11 +52,11 @@ public class InputManager : MonoBehaviour {
 			} else {
 			
 				if (batton1.GetIsActive ()) {
-					MoveBatton (batton1.GetTouchId (), (Vector2)Input.mousePosition);
+					MoveBatton (batton1.GetTouchId (), Input.mousePosition);
 				}
 			
 				if (batton2.GetIsActive ()) {
-					MoveBatton (batton2.GetTouchId (), (Vector2)Input.mousePosition);
+					MoveBatton (batton2.GetTouchId (), Input.mousePosition);
 				}
 			}
 		} else {

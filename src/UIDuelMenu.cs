@@ -248,9 +248,8 @@ public class UIDuelMenu : MonoBehaviour
 
     private void OnOpponentGridReposition()
     {
-        foreach (var item in TableVLG.transform)
+        foreach (Transform it in TableVLG.transform)
         {
-            var it = (Transform) item;
             if (it.name == SelectedTable)
             {
                 TableManager.CentreOn(it.gameObject);
@@ -261,9 +260,8 @@ public class UIDuelMenu : MonoBehaviour
 
     private void OnBatton1GridReposition()
     {
-        foreach (var item in Batton1VLG.transform)
+        foreach (Transform it in Batton1VLG.transform)
         {
-            var it = (Transform) item;
             if (it.name == SelectedPlayer1)
             {
                 Batton1Manager.CentreOn(it.gameObject);
@@ -274,9 +272,8 @@ public class UIDuelMenu : MonoBehaviour
 
     private void OnBatton2GridReposition()
     {
-        foreach (var item in Batton2VLG.transform)
+        foreach (Transform it in Batton2VLG.transform)
         {
-            var it = (Transform) item;
             if (it.name == SelectedPlayer2)
             {
                 Batton2Manager.CentreOn(it.gameObject);

@@ -167,7 +167,7 @@ public class UIGameMenuPanel : MonoBehaviour
 
 				Transform crownPanel = crownRewardButton.transform.FindChild("CrownReward");
 
-				StartCoroutine(HandleCrownScore(crownPanel.transform, ratio, AppManager.saveDataManager.saveData.PlayerData.GemCount, char2));
+				StartCoroutine(HandleCrownScore(crownPanel, ratio, AppManager.saveDataManager.saveData.PlayerData.GemCount, char2));
 			}
 			else
 			{

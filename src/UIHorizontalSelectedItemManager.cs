@@ -93,9 +93,9 @@ public class UIHorizontalSelectedItemManager : MonoBehaviour
 
 		// Rounds to the nearest item by adding half a width before integer division. With width
 		// 165 (half 82) and offset -250: (250+82)/165 = 2.
-		int nearestIndex = (int) (-rtHLGScrollRect.offsetMax.x + itemHalfWidth) / (int)itemTotalWidth;
+		int nearestIndex = (int) (-rtHLGScrollRect.offsetMax.x + itemHalfWidth) / itemTotalWidth;
 
-		centreTarget = new Vector2((float)-(nearestIndex * itemTotalWidth), 0.0f);
+		centreTarget = new Vector2(-(nearestIndex * itemTotalWidth), 0.0f);
 
 		SelectedItem = hlgScroll.transform.GetChild(nearestIndex+1).gameObject;
 		isLerping = true;
@@ -125,7 +125,7 @@ public class UIHorizontalSelectedItemManager : MonoBehaviour
 	public void FocusOn(int itemIndex)
 	{
 		ShrinkAllItems ();
-		centreTarget = new Vector2((float) -(itemIndex * itemTotalWidth), 0.0f);
+		centreTarget = new Vector2(-(itemIndex * itemTotalWidth), 0.0f);
 		SelectedItem = hlgScroll.transform.GetChild(itemIndex+1).gameObject;
 
 		CentreOn (centreTarget);
@@ -141,7 +141,7 @@ public class UIHorizontalSelectedItemManager : MonoBehaviour
 	void CentreOn(GameObject go)
 	{
 		int itemIndex = go.transform.GetSiblingIndex() - 1;
-		centreTarget = new Vector2((float) -(itemIndex * itemTotalWidth), 0.0f);
+		centreTarget = new Vector2(-(itemIndex * itemTotalWidth), 0.0f);
 		SelectedItem = hlgScroll.transform.GetChild(itemIndex+1).gameObject;
 
 		CentreOn(centreTarget);

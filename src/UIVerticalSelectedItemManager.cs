@@ -42,7 +42,7 @@ public class UIVerticalSelectedItemManager : MonoBehaviour
 	{
 		SelectedItem = go;
 
-		Vector2 target = new Vector2(0.0f, (float) (go.transform.GetSiblingIndex() * itemTotalHeight));
+		Vector2 target = new Vector2(0.0f, go.transform.GetSiblingIndex() * itemTotalHeight);
 		rtVLGScrollRect.offsetMax = target;
 		rtVLGScrollRect.offsetMin = target;
 	}
