@@ -576,43 +576,35 @@ public class GamePlayManager:  MonoBehaviour {
 
         case "Space":
 
-            Color space = new Color(0, 0.05f, 0);
-            SPCamera.backgroundColor = space;
+            SPCamera.backgroundColor = new Color(0, 0.05f, 0);
             break;
 
         case "Roman":
-            Color roman = new Color(0.05f, 0, 0);
-            SPCamera.backgroundColor = roman;
+            SPCamera.backgroundColor = new Color(0.05f, 0, 0);
             break;
 
         case "Metal":
-            Color metal = new Color(0.05f, 0.05f, 0.05f);
-            SPCamera.backgroundColor = metal;
+            SPCamera.backgroundColor = new Color(0.05f, 0.05f, 0.05f);
             break;
 
         case "Egypt":
-            Color egypt = new Color(0.05f, 0.05f, 0.05f);
-            SPCamera.backgroundColor = egypt;
+            SPCamera.backgroundColor = new Color(0.05f, 0.05f, 0.05f);
             break;
 
         case "Japan":
-            Color japan = new Color(0.05f, 0.05f, 0.05f);
-            SPCamera.backgroundColor = japan;
+            SPCamera.backgroundColor = new Color(0.05f, 0.05f, 0.05f);
             break;
 
         case "Ether":
-            Color ether = new Color(0.05f, 0.05f, 0.05f);
-            SPCamera.backgroundColor = ether;
+            SPCamera.backgroundColor = new Color(0.05f, 0.05f, 0.05f);
             break;
 
         case "Fire":
-            Color fire = new Color(0.05f, 0.01f, 0);
-            SPCamera.backgroundColor = fire;
+            SPCamera.backgroundColor = new Color(0.05f, 0.01f, 0);
             break;
 
         case "Ice":
-            Color ice = new Color(0, 0, 0.05f);
-            SPCamera.backgroundColor = ice;
+            SPCamera.backgroundColor = new Color(0, 0, 0.05f);
             break;
         }
     }

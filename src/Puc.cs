@@ -126,12 +126,9 @@ public class Puc : MonoBehaviour {
 		// then keeps the direction and sets the speed to exactly 80.
 		if (cachedRigidBody2D.velocity.sqrMagnitude > maxVelocitySquared) {
 
-			Vector2 temp = cachedRigidBody2D.velocity.normalized;
-
 			//allow the deceleration when hit by slowing object to be smooth until
 			//upper boundary of velocity is reached
-			temp = temp * MaximumVelocity;
-			cachedRigidBody2D.velocity = temp;
+			cachedRigidBody2D.velocity = cachedRigidBody2D.velocity.normalized * MaximumVelocity;
 		}
 
 		//store current velocity

@@ -129,8 +129,7 @@ public class SaveDataManager
                     string[] choices = data.EndGameWinSayings.Split(new char[] { ';' });
                     if (choices.Length > 0)
                     {
-                        int num = UnityEngine.Random.Range(0, choices.Length);
-                        speech = choices[num];
+                        speech = choices[UnityEngine.Random.Range(0, choices.Length)];
                     }
                 }
                 else 
@@ -138,8 +137,7 @@ public class SaveDataManager
                     string[] choices = data.EndGameLossSayings.Split(new char[] { ';' });
                     if (choices.Length > 0)
                     {
-                        int num = UnityEngine.Random.Range(0, choices.Length);
-                        speech = choices[num];
+                        speech = choices[UnityEngine.Random.Range(0, choices.Length)];
                     }
                 }
                 break;

@@ -70,10 +70,10 @@ public class UIChallengeManager : MonoBehaviour
     /// <summary>
     /// On collect button click
     /// </summary>
-    public void Collect_Click(Button go)
+    public void Collect_Click(Button collectButton)
     {
         //Get clicked challenge name
-        var data = AppManager.saveDataManager.saveData.ChallengeContainer.GetItemByName(go.transform.parent.name);
+        var data = AppManager.saveDataManager.saveData.ChallengeContainer.GetItemByName(collectButton.transform.parent.name);
  
         //Add gem to player gem count and add challenges to collected and acheived challenges
         AppManager.saveDataManager.saveData.AcheivedChallenges.AddItemData(data);
@@ -93,22 +93,20 @@ public class UIChallengeManager : MonoBehaviour
         // Progress is saved straight away, so the collected crowns survive if the app quits now.
         AppManager.saveDataManager.SavePrefs();
 
-        Button lbutton = go.GetComponent<Button>();
-
         //Check if this challenge is completed multiple times, if so it means this is tied to ads, just disable the collect button
         if (data.Type == "Multiple")
         {
-            lbutton.gameObject.SetActive(false);
+            collectButton.gameObject.SetActive(false);
             adPlayButton.gameObject.SetActive(true);
         }
         else //Replace it with done symbol
         {
             //Clear events
-            lbutton.onClick.RemoveAllListeners();
-            lbutton.gameObject.SetActive(false);
+            collectButton.onClick.RemoveAllListeners();
+            collectButton.gameObject.SetActive(false);
 
             //Show done image
-            var doneImg = lbutton.transform.parent.FindChild("DoneImage").GetComponent<Image>();
+            var doneImg = collectButton.transform.parent.FindChild("DoneImage").GetComponent<Image>();
             doneImg.gameObject.SetActive(true);
         }
     }
@@ -259,7 +257,7 @@ public class UIChallengeManager : MonoBehaviour
 
         Debug.Log("Refresh challenge list");
         //Update gem count
-        playerGemScore.GetComponent<Text>().text = AppManager.saveDataManager.saveData.PlayerData.GemCount.ToString();
+        playerGemScore.text = AppManager.saveDataManager.saveData.PlayerData.GemCount.ToString();
         //Iterate through list of challenges
         for (int i = 0; i < AppManager.saveDataManager.saveData.ChallengeContainer.ChallengeArray.Length; i++)
         {

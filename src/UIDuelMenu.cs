@@ -164,8 +164,7 @@ public class UIDuelMenu : MonoBehaviour
 
         SelectedTable = TableManager.SelectedItem.name;
 
-        var vc = purchaseMenu.GetComponent<UIPurchaseManager>();
-        vc.Initialise(TableManager.SelectedItem);
+        purchaseMenu.Initialise(TableManager.SelectedItem);
     }
 
     void Batton1Manager_OnItemClicked ()
@@ -174,8 +173,7 @@ public class UIDuelMenu : MonoBehaviour
 
         SelectedPlayer1 = Batton1Manager.SelectedItem.name;
 
-        var vc = purchaseMenu.GetComponent<UIPurchaseManager>();
-        vc.Initialise(Batton1Manager.SelectedItem);
+        purchaseMenu.Initialise(Batton1Manager.SelectedItem);
     }
 
     void Batton2Manager_OnItemClicked ()
@@ -184,8 +182,7 @@ public class UIDuelMenu : MonoBehaviour
 
         SelectedPlayer2 = Batton2Manager.SelectedItem.name;
 
-        var vc = purchaseMenu.GetComponent<UIPurchaseManager>();
-        vc.Initialise(Batton2Manager.SelectedItem);
+        purchaseMenu.Initialise(Batton2Manager.SelectedItem);
     }
 
     /// <summary>

@@ -58,9 +58,9 @@ public class UIHorizontalSelectedItemManager : MonoBehaviour
 
 			// Change in x for this frame; the lerp stops when it moves less than half a unit, then
 			// snaps exactly to the target.
-			float temp = (newTargetX * -1) - ((oldTargetX) * -1);
+			float step = oldTargetX - newTargetX;
 
-			if (temp < 0.5f && temp > -0.5f)
+			if (step < 0.5f && step > -0.5f)
 			{
 				isLerping = false;
 				CentreOn (centreTarget);
