@@ -114,11 +114,10 @@ public class AIHockeyPlayer : MonoBehaviour {
         battonController.ActivateTouch(11);
         battonRadius = battonController.GetComponent<Renderer>().bounds.size.y / 2f;
         battonDiameter = battonRadius * 2f;
-        // This local shadows the field; the field is set only from the scaled speed below.
-        float baseMovementSpeed = battonController.GetMaxMoveSpeed();
+        float maxMoveSpeed = battonController.GetMaxMoveSpeed();
         //set actual batton speed
-        movementSpeed = (baseMovementSpeed * agility);
-        attackSpeed = (baseMovementSpeed * attack);
+        movementSpeed = (maxMoveSpeed * agility);
+        attackSpeed = (maxMoveSpeed * attack);
         //set base batton speed
         this.baseMovementSpeed = movementSpeed;
         this.baseAttackSpeed = attackSpeed;
@@ -656,10 +655,10 @@ public class AIHockeyPlayer : MonoBehaviour {
     Vector3 GetAttackVector(Vector2 target) {
         //adjust striking the puc to the required position by converting it to a vector
         Vector2 diff = new Vector2(target.x - pucPosition.x, target.y - pucPosition.y);
-        float isRadius = battonRadius + puc.pucRadius;
+        float reach = battonRadius + puc.pucRadius;
         // Divides by zero when the target equals the puck position.
-        float isLength = isRadius / diff.magnitude;
-        Vector2 pos = new Vector2(diff.x*isLength, diff.y*isLength);
+        float scale = reach / diff.magnitude;
+        Vector2 pos = new Vector2(diff.x*scale, diff.y*scale);
         return (new Vector3((pucPosition.x + pos.x), (pucPosition.y + pos.y), battonController.transform.position.z));
     }
 
@@ -672,16 +671,16 @@ public class AIHockeyPlayer : MonoBehaviour {
                 desiredPosition = new Vector3(pucPosition.x, pucPosition.y+3f, battonController.transform.position.z);
                 break;
             case StrikeStrategy.Left:
-                Vector3 vector = GetAttackVector(new Vector2(table.leftGoalPostX, table.playergoal1.transform.position.y));
-                desiredPosition = new Vector3(vector.x, vector.y-3f, battonController.transform.position.z);
+                Vector3 leftAttack = GetAttackVector(new Vector2(table.leftGoalPostX, table.playergoal1.transform.position.y));
+                desiredPosition = new Vector3(leftAttack.x, leftAttack.y-3f, battonController.transform.position.z);
                 break;
             case StrikeStrategy.Right:
-                Vector3 vector2 = GetAttackVector(new Vector2(table.rightGoalPostX, table.playergoal1.transform.position.y));
-                desiredPosition = new Vector3(vector2.x, vector2.y-3f, battonController.transform.position.z);
+                Vector3 rightAttack = GetAttackVector(new Vector2(table.rightGoalPostX, table.playergoal1.transform.position.y));
+                desiredPosition = new Vector3(rightAttack.x, rightAttack.y-3f, battonController.transform.position.z);
                 break;
             case StrikeStrategy.Centre:
-                Vector3 vector3 = GetAttackVector(new Vector2(table.playergoal1.transform.position.x, table.playergoal1.transform.position.y));
-                desiredPosition = new Vector3(vector3.x, vector3.y-3f, battonController.transform.position.z);
+                Vector3 centreAttack = GetAttackVector(new Vector2(table.playergoal1.transform.position.x, table.playergoal1.transform.position.y));
+                desiredPosition = new Vector3(centreAttack.x, centreAttack.y-3f, battonController.transform.position.z);
                 break;
             case StrikeStrategy.BounceLeft:
                 break;

@@ -47,12 +47,12 @@ public class ItemContainer
     /// Skips an item whose GUID is already present, so repeated adds leave one entry; only GUID,
     /// Name and GemCost are copied, and Description is not kept.
     /// </summary>
-    internal void AddItemData(ItemData ItemData)
+    internal void AddItemData(ItemData itemData)
     {
         bool already = false;
         foreach (ItemData item in Items)
         {
-            if (ItemData.GUID == item.GUID)
+            if (itemData.GUID == item.GUID)
             {
                 already = true;
                 break;
@@ -63,9 +63,9 @@ public class ItemContainer
             Items.Add(
                 new ItemData()
                 {
-                    GUID = ItemData.GUID,
-                    Name = ItemData.Name,
-                    GemCost = ItemData.GemCost
+                    GUID = itemData.GUID,
+                    Name = itemData.Name,
+                    GemCost = itemData.GemCost
                 });
         }
     }

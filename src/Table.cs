@@ -27,9 +27,9 @@ public class Table : MonoBehaviour {
 		float halfWidth = gameObject.GetComponent<Renderer>().bounds.size.x / 2;
 		leftSideX = -halfWidth;
 		rightSideX = halfWidth;
-		halfWidth = gameObject.GetComponent<Renderer>().bounds.size.x / 4;
-		leftGoalPostX = -halfWidth;
-		rightGoalPostX = halfWidth;
+		float quarterWidth = gameObject.GetComponent<Renderer>().bounds.size.x / 4;
+		leftGoalPostX = -quarterWidth;
+		rightGoalPostX = quarterWidth;
 
 		topDefenseY = gameObject.GetComponent<Renderer>().bounds.size.y / 4;
 		bottomDefenseY = -gameObject.GetComponent<Renderer>().bounds.size.y / 4;

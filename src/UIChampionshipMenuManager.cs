@@ -28,7 +28,7 @@ public class UIChampionshipMenuManager : MonoBehaviour
     /// Holds the table skin sent to gameplay; in championship it is chosen by the opponent, not by
     /// the player.
     /// </summary>
-    private string selectedOpponent; // 'board type'
+    private string selectedTable; // 'board type'
     private string selectedPlayer1; // 'batton type 1
     private string selectedPlayer2; // 'batton type 2'
 
@@ -60,7 +60,7 @@ public class UIChampionshipMenuManager : MonoBehaviour
         AppManager.savePlayManager = new SavePlayManager();
         AppManager.savePlayManager.LoadPrefs();
 
-        selectedOpponent = AppManager.saveDataManager.GetTableSkin();
+        selectedTable = AppManager.saveDataManager.GetTableSkin();
         selectedPlayer1 = AppManager.saveDataManager.GetPlayer1Skin();
         selectedPlayer2 = AppManager.saveDataManager.GetPlayer2Skin();
 
@@ -235,52 +235,52 @@ public class UIChampionshipMenuManager : MonoBehaviour
                     switch (item.name)
                     {
                         case "Miserable Marv":
-                            selectedOpponent = "Basic";
+                            selectedTable = "Basic";
                             selectedPlayer2 = "Miserable Marv";
                             break;
 
                         case "Cheesy Ace":
-                            selectedOpponent = "Tennis";
+                            selectedTable = "Tennis";
                             selectedPlayer2 = "Cheesy Ace";
                             break;
 
                         case "Caelus":
-                            selectedOpponent = "Space";
+                            selectedTable = "Space";
                             selectedPlayer2 = "Caelus";
                             break;
 
                         case "Mighty Marz":
-                            selectedOpponent = "Roman";
+                            selectedTable = "Roman";
                             selectedPlayer2 = "Mighty Marz";
                             break;
 
                         case "Ima Neverlosen":
-                            selectedOpponent = "Metal";
+                            selectedTable = "Metal";
                             selectedPlayer2 = "Ima Neverlosen";
                             break;
 
                         case "Tuten Kaboom":
-                            selectedOpponent = "Egypt";
+                            selectedTable = "Egypt";
                             selectedPlayer2 = "Tuten Kaboom";
                             break;
 
                         case "Onna Bugeisha":
-                            selectedOpponent = "Japan";
+                            selectedTable = "Japan";
                             selectedPlayer2 = "Onna Bugeisha";
                             break;
 
                         case "Iclops":
-                            selectedOpponent = "Ether";
+                            selectedTable = "Ether";
                             selectedPlayer2 = "Iclops";
                             break;
 
                         case "Chilli Bear":
-                            selectedOpponent = "Fire";
+                            selectedTable = "Fire";
                             selectedPlayer2 = "Chilli Bear";
                             break;
 
                         case "Ice Cool":
-                            selectedOpponent = "Ice";
+                            selectedTable = "Ice";
                             selectedPlayer2 = "Ice Cool";
                             break;
 
@@ -294,7 +294,7 @@ public class UIChampionshipMenuManager : MonoBehaviour
                     selectedPlayer1 = batton1Manager.SelectedItem.name;
 
                     AppManager.saveDataManager.SetGameType("Championship");
-                    AppManager.saveDataManager.SetTableSkin(selectedOpponent);
+                    AppManager.saveDataManager.SetTableSkin(selectedTable);
                     AppManager.saveDataManager.SetPlayer1Skin(selectedPlayer1);
                     AppManager.saveDataManager.SetPlayer2Skin(selectedPlayer2);
                     AppManager.saveDataManager.SavePrefs();
@@ -554,7 +554,7 @@ public class UIChampionshipMenuManager : MonoBehaviour
         // Reload picks up table and player 2 skins as stored, overriding any opponent chosen in
         // this menu.
         AppManager.saveDataManager.LoadPrefs();
-        selectedOpponent = AppManager.saveDataManager.GetTableSkin();
+        selectedTable = AppManager.saveDataManager.GetTableSkin();
         selectedPlayer2 = AppManager.saveDataManager.GetPlayer2Skin();
         currentLevel = AppManager.saveDataManager.GetChampionshipProgress();
 

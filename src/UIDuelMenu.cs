@@ -205,7 +205,7 @@ public class UIDuelMenu : MonoBehaviour
             SelectedPlayer1 = AppManager.saveDataManager.GetPlayer1Skin();
             SelectedPlayer2 = AppManager.saveDataManager.GetPlayer2Skin();
 
-            OnOpponentGridReposition();
+            OnTableGridReposition();
             OnBatton1GridReposition();
             OnBatton2GridReposition();
         }
@@ -243,7 +243,7 @@ public class UIDuelMenu : MonoBehaviour
         purchaseMenu.Initialise(go);
     }
 
-    private void OnOpponentGridReposition()
+    private void OnTableGridReposition()
     {
         foreach (Transform it in TableVLG.transform)
         {

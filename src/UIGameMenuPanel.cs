@@ -102,14 +102,14 @@ public class UIGameMenuPanel : MonoBehaviour
 	internal void SetupPauseMenu(int p1score, int p2score, string char1, string char2)
 	{
 		// Sort out the images
-		Image sprite;
+		Image characterImage;
 		// FindChild returns null for a name with no matching child under sprites, which throws
 		// here; char1 and char2 must match child object names exactly.
-		sprite = (sprites.transform.FindChild(char1).GetComponent<Image>());
-		p1Image.sprite = sprite.sprite;
+		characterImage = (sprites.transform.FindChild(char1).GetComponent<Image>());
+		p1Image.sprite = characterImage.sprite;
 
-		sprite = sprites.transform.FindChild(char2).GetComponent<Image>();
-		p2Image.sprite = sprite.sprite;
+		characterImage = sprites.transform.FindChild(char2).GetComponent<Image>();
+		p2Image.sprite = characterImage.sprite;
 
 
 		backbutton.gameObject.SetActive(true);
@@ -138,12 +138,12 @@ public class UIGameMenuPanel : MonoBehaviour
 	internal void SetupEndgameMenu(bool isSP, bool isP1Winner, int p1score, int p2score, int ratio, string char1, string char2)
 	{
 		// Sort out the images;
-		Image sprite;
-		sprite = (sprites.transform.FindChild(char1).GetComponent<Image>());
-		p1Image.sprite = sprite.sprite;
+		Image characterImage;
+		characterImage = (sprites.transform.FindChild(char1).GetComponent<Image>());
+		p1Image.sprite = characterImage.sprite;
 
-		sprite = sprites.transform.FindChild(char2).GetComponent<Image>();
-		p2Image.sprite = sprite.sprite;
+		characterImage = sprites.transform.FindChild(char2).GetComponent<Image>();
+		p2Image.sprite = characterImage.sprite;
 
 
 		p1CupImage.gameObject.SetActive(isP1Winner);

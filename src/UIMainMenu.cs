@@ -143,7 +143,7 @@ public class UIMainMenu : MonoBehaviour
 		// not in the collected list, overwriting the stored count if they differ.
 		if (AppManager.saveDataManager.saveData.PlayerData.UncollectedGemCount > 0)
 		{
-			int totalCollected = 0;
+			int totalUncollected = 0;
 			
 
 			for(int i = 0; i < AppManager.saveDataManager.saveData.AcheivedChallenges.Items.Count; i++)
@@ -165,13 +165,13 @@ public class UIMainMenu : MonoBehaviour
 				
 				if (!isCollected)
 				{
-				    totalCollected += acheivedItem.GemCost;
+				    totalUncollected += acheivedItem.GemCost;
 				}			
 			}
 		
-			if (AppManager.saveDataManager.saveData.PlayerData.UncollectedGemCount != totalCollected)
+			if (AppManager.saveDataManager.saveData.PlayerData.UncollectedGemCount != totalUncollected)
 			{
-				AppManager.saveDataManager.saveData.PlayerData.UncollectedGemCount = totalCollected;
+				AppManager.saveDataManager.saveData.PlayerData.UncollectedGemCount = totalUncollected;
 			}
 
 			uncollectedGemsLabel.transform.parent.gameObject.SetActive(true);

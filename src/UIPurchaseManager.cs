@@ -73,15 +73,15 @@ public class UIPurchaseManager : MonoBehaviour {
 			// An unaffordable item keeps its button visible at half alpha but not clickable.
 			if(AppManager.saveDataManager.saveData.PlayerData.GemCount >= item.GemCost)
 			{
-				var unlockBool = unlockButton.GetComponent<CanvasGroup>();
-				unlockBool.interactable = true;
-				unlockBool.alpha = 1.0f;
+				var unlockCanvas = unlockButton.GetComponent<CanvasGroup>();
+				unlockCanvas.interactable = true;
+				unlockCanvas.alpha = 1.0f;
 			}
 			else
 			{
-				var unlockBool = unlockButton.GetComponent<CanvasGroup>();
-				unlockBool.interactable = false;
-				unlockBool.alpha = 0.5f;
+				var unlockCanvas = unlockButton.GetComponent<CanvasGroup>();
+				unlockCanvas.interactable = false;
+				unlockCanvas.alpha = 0.5f;
 			}
 
 
