@@ -827,7 +827,7 @@ public class GamePlayManager:  MonoBehaviour {
 
         // The argument is the player who conceded. Any value other than 1 is treated as a player 1
         // goal.
-        isPlayer1Winner = ( loser == 1 ) ? false : true;
+        isPlayer1Winner = ( loser != 1 );
 
         if ( isPlayer1Winner ) {
 

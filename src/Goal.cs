@@ -36,10 +36,7 @@ public class Goal : MonoBehaviour {
 					scoringEnabled = false;
 					gameManager.ScoredGoal(PlayerNum);
 				}
-			} else{
 			}
-
-		} else {
 		}
 	}
 }

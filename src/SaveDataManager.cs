@@ -162,14 +162,6 @@ public class SaveDataManager
                 AppManager.saveDataManager.saveData.AcheivedChallenges.AddItemData(data);
                 AppManager.saveDataManager.saveData.PlayerData.UncollectedGemCount+=data.GemCost;
             }
-            else
-            {
-
-            }
-        }
-       else
-        {
-
         }
     }
 
